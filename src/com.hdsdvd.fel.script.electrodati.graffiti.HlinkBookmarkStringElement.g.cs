@@ -1,0 +1,4 @@
+public interface IOptionApplier
+{
+	void ApplyOption(string name, object value);
+}

@@ -1,0 +1,5 @@
+public struct Dimensions
+{
+	public uint Width;
+	public uint Height;
+}

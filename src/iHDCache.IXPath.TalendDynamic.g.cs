@@ -1,0 +1,6 @@
+public enum Level
+{
+	None = 0,
+	Low = 1,
+	High = 2,
+}

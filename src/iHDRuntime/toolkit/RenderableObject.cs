@@ -1,0 +1,80 @@
+using System;
+using InteractivePlayerLib;
+using System.Net.Cache;
+using System.Net.Sockets;
+using iHDRuntime.util;
+
+namespace iHDRuntime.toolkit {
+public sealed partial class RenderableObject : IDisposable {
+	unsafe public NativeRenderableHandle* nativeObject;
+
+	private void dispose () {
+		((IDisposable)this).Dispose();
+	}
+
+	public void Dispose () {
+		this.DisposeCore (true);
+		GC.SuppressFinalize (this);
+	}
+} /* public class RenderableObject */
+
+public partial class RenderableObjectStack : IDisposable {
+	unsafe private NativeStackHandle* this_;
+
+	// RenderableObjectStack()
+	// Simple constructor, allocates a stack and initializes it.
+	unsafe public RenderableObjectStack () {
+		// Twenty raw bytes are allocated and the stack is constructed in place. If construction
+		// throws, the memory is deleted and the exception rethrown. If allocation returns null,
+		// this_ stays null.
+		NativeStackHandle* blah = (NativeStackHandle*) NativeModule.Allocate (20);
+		try {
+			this_ = (blah != null) ? NativeModule.ConstructStack (blah) : null;
+		}
+		catch {
+			NativeModule.Delete (blah);
+			throw;
+		}
+	}
+
+	private void dispose () {
+		((IDisposable)this).Dispose();
+	}
+	
+	/// <summary>
+	/// All members pass this_ to the native module without checking it.
+	/// </summary>
+	unsafe public uint GetCount () {
+		return (NativeModule.GetStackCount (this_));
+	}
+
+	unsafe public void Reset () {
+		NativeModule.ResetStack (this_);
+		}
+
+	unsafe public bool Contains (uint add) {
+		return (NativeModule.StackContains (this_, add));
+	}
+
+	unsafe public NativeStackHandle* GetNativeStack () {
+		return this_;
+	}
+
+	/// <summary>
+	/// renderer is dereferenced, so it must not be null.
+	/// </summary>
+	unsafe public bool ContainsRenderer (D3DRenderer renderer) {
+		return (NativeModule.StackContainsRenderer (this_, renderer.GetNativeRenderer ()));
+	}
+
+	unsafe public void AddRenderer (D3DRenderer renderer) {
+		NativeModule.StackAddRenderer (this_, renderer.GetNativeRenderer ());
+	}
+
+	public void Dispose () {
+		this.DisposeCore (true);
+		GC.SuppressFinalize (this);
+	}
+}
+
+}

@@ -1,0 +1,104 @@
+using InteractivePlayerLib;
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStream
+{
+	public MemoryStreamAdapter(System.IO.MemoryStream stream)
+	{
+		_Stream = stream;
+		if (stream != null)
+		{
+			stream.Seek(0L, System.IO.SeekOrigin.Begin);
+		}
+	}
+	public virtual int CanRead
+	{
+		get
+		{
+			System.IO.Stream _Stream = this._Stream;
+			if (_Stream == null)
+			{
+				return 0;
+			}
+			int result;
+			if (_Stream.CanRead)
+			{
+				result = 1;
+			}
+			else
+			{
+				result = 0;
+			}
+			return result;
+		}
+	}
+	public virtual int CanWrite
+	{
+		get
+		{
+			return 0;
+		}
+	}
+	public virtual long Length
+	{
+		get
+		{
+			System.IO.Stream _Stream = this._Stream;
+			if (_Stream == null)
+			{
+				return 0L;
+			}
+			return _Stream.Length;
+		}
+	}
+	public virtual InteractivePlayerLib.ErrorCodes Read(int buffer, int count, out int read)
+	{
+		read = 0;
+		if (this._Stream == null)
+		{
+			return InteractivePlayerLib.ErrorCodes.InvalidRequest;
+		}
+		try
+		{
+			byte[] array = new byte[count];
+			read = this._Stream.Read(array, 0, count);
+			System.IntPtr destination = new System.IntPtr(buffer);
+			System.Runtime.InteropServices.Marshal.Copy(array, 0, destination, read);
+		}
+		catch (System.Exception)
+		{
+			return InteractivePlayerLib.ErrorCodes.IOError;
+		}
+		return InteractivePlayerLib.ErrorCodes.Success;
+	}
+	public virtual InteractivePlayerLib.ErrorCodes Write(int buffer, int count)
+	{
+		return InteractivePlayerLib.ErrorCodes.NotSupported;
+	}
+	public virtual InteractivePlayerLib.ErrorCodes Seek(InteractivePlayerLib.SeekOrigin origin, long offset, out long position)
+	{
+		position = 0L;
+		return InteractivePlayerLib.ErrorCodes.NotSupported;
+	}
+	public virtual InteractivePlayerLib.ErrorCodes SetLength(long length)
+	{
+		return InteractivePlayerLib.ErrorCodes.NotSupported;
+	}
+	public virtual InteractivePlayerLib.ErrorCodes Flush()
+	{
+		return InteractivePlayerLib.ErrorCodes.Success;
+	}
+	public virtual InteractivePlayerLib.ErrorCodes Close()
+	{
+		System.IO.Stream _Stream = this._Stream;
+		if (_Stream != null)
+		{
+			_Stream.Close();
+			this._Stream = null;
+		}
+		return InteractivePlayerLib.ErrorCodes.Success;
+	}
+	private System.IO.Stream _Stream;
+}
