@@ -61,8 +61,7 @@ unsafe class NativeConvert
 
     public static string ReadString(NativeText* c)
     {
-        // The first field is read as a 32-bit pointer to a null-terminated UTF-16 buffer, so this
-        // only holds in a 32-bit process.
-        return new string((char*)*(int*)c);
+        // The first field is a native pointer to a null-terminated UTF-16 buffer.
+        return new string(*(char**)c);
     }
 }

@@ -9,24 +9,35 @@ using iHDRuntime.toolkit;
 
 unsafe public class RenderSession : IDisposable
 {
+    public RenderSession(ProtectedContent g, uint k, uint ag)
+    {
+        this.width = k;
+        this.height = ag;
+        this.device = (NativeDevice*) NativeModule.Allocate(sizeof(NativeDevice));
+        this.levelControl = (NativeLevelControl*) NativeModule.Allocate(sizeof(NativeLevelControl));
+        this.renderer = new D3DRenderer(g, k, ag);
+    }
+
     // Methods
 
     private void ReleaseResources()
     {
         NativeDevice* g;
-        // Level control is destroyed and freed before the device; the pointers are not cleared, so
-        // a second call would free them again.
+        // Level control is destroyed and freed before the device; the pointers are cleared, so a
+        // second call frees nothing.
         NativeLevelControl* num = this.levelControl;
         if (num != null)
         {
             NativeModule.Destroy(num);
             NativeModule.Free((void*) num);
+            this.levelControl = null;
         }
         g = this.device;
         if (g != null)
         {
             NativeModule.Destroy(g);
             NativeModule.Free((void*) g);
+            this.device = null;
         }
         IDisposable disposable = this.renderer;
         if (disposable != null)

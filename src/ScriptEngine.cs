@@ -50,7 +50,7 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     public virtual void RemoveOption(string k)
     {
         object[] ag = new object[0];
-        Log.D("JS: " + k, ag);
+        Log.Debug("JS: " + k, ag);
     }
 
     public virtual void AddOption(string k, object ag)
@@ -183,6 +183,45 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         }
     }
 
+    /// <summary>
+    /// Creates the native context and defines every stored global in it.
+    /// </summary>
+    public virtual void Initialize()
+    {
+        this.CreateNativeContext();
+        this.ApplyGlobals();
+    }
+
+    public virtual object GetTarget(WeakReference k)
+    {
+        return k.Target;
+    }
+
+    private unsafe void DefineGlobal(string k, object ag)
+    {
+        NativeModule.DefineGlobal(this.context, k, ToScriptString(ag));
+    }
+
+    /// <summary>
+    /// Frees the native state and context; the pointers are cleared, so a second call frees nothing.
+    /// </summary>
+    private unsafe void ReleaseNative()
+    {
+        NativeState* k = this.state;
+        if (k != null)
+        {
+            NativeModule.Free((void*) k);
+            this.state = null;
+        }
+        NativeContext* ag = this.context;
+        if (ag != null)
+        {
+            NativeModule.Destroy(ag);
+            NativeModule.DeleteObject((void*) ag);
+            this.context = null;
+        }
+    }
+
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool k)
     {
         if (k)
@@ -295,7 +334,7 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     private void WarnFinalizer()
     {
         object[] k = new object[0];
-        Log.E("finalizer of DSEngine called, must use dispose()", k);
+        Log.Error("finalizer of DSEngine called, must use dispose()", k);
     }
 
     public unsafe ScriptEngine(string k, string ag, [MarshalAs(UnmanagedType.U1)] bool ai, string ak)
@@ -311,6 +350,6 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         this.context = (NativeContext*) 0;
         this.state = (NativeState*) 0;
         object[] am = new object[0];
-        Log.D("Creating DSEngine instance", am);
+        Log.Debug("Creating DSEngine instance", am);
     }
 }

@@ -53,7 +53,7 @@ public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStrea
 			return _Stream.Length;
 		}
 	}
-	public virtual InteractivePlayerLib.ErrorCodes Read(int buffer, int count, out int read)
+	public virtual InteractivePlayerLib.ErrorCodes Read(System.IntPtr buffer, int count, out int read)
 	{
 		read = 0;
 		if (this._Stream == null)
@@ -64,7 +64,7 @@ public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStrea
 		{
 			byte[] array = new byte[count];
 			read = this._Stream.Read(array, 0, count);
-			System.IntPtr destination = new System.IntPtr(buffer);
+			System.IntPtr destination = buffer;
 			System.Runtime.InteropServices.Marshal.Copy(array, 0, destination, read);
 		}
 		catch (System.Exception)
@@ -73,7 +73,7 @@ public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStrea
 		}
 		return InteractivePlayerLib.ErrorCodes.Success;
 	}
-	public virtual InteractivePlayerLib.ErrorCodes Write(int buffer, int count)
+	public virtual InteractivePlayerLib.ErrorCodes Write(System.IntPtr buffer, int count)
 	{
 		return InteractivePlayerLib.ErrorCodes.NotSupported;
 	}

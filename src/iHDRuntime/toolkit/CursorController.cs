@@ -12,6 +12,10 @@ public partial class CursorController : IDisposable {
 	/// match the native layout.
 	/// </summary>
 	unsafe private NativeCursorHandle* this_;
+
+	unsafe public CursorController () {
+		this_ = (NativeCursorHandle*) NativeModule.Allocate (sizeof (NativeCursorHandle));
+	}
 	
 	private void dispose() {
 		((IDisposable)this).Dispose ();
@@ -85,21 +89,26 @@ public partial class CursorController : IDisposable {
 
 	public unsafe string CursorURI {
 		get {
-			return NativeConvert.ReadString ((NativeUriBuffer*)((byte*)this_ + 140));
+			return NativeConvert.ReadString ((NativeText*)((byte*)this_ + 140));
 		}
 	}
 
 	/// <summary>
-	/// Reading checks one byte at offset 144 directly. Writing always goes through the native
-	/// setter.
+	/// Reading checks the byte after the URI pointer at offset 140 directly. Writing always goes
+	/// through the native setter.
 	/// </summary>
 	public unsafe bool visible {
 		get {
-			return *((byte*)this_ + 144) != 0;
+			return *((byte*)this_ + 140 + IntPtr.Size) != 0;
 		}
 		set {
 			NativeModule.SetCursorVisible (this_, value);
 		}
+	}
+
+	unsafe protected virtual void DisposeCore (bool fromDtor) {
+		NativeModule.Free (this_);
+		this_ = null;
 	}
 
 	public void Dispose () {

@@ -14,6 +14,24 @@ public partial class ProtectedContent : IDisposable {
 	private ContentHandle handle_;
 	unsafe private NativeObject* minstance;
 	private object hlock;
+
+	unsafe public ProtectedContent (IiHDIO io) {
+		managed_IO_api_ = io;
+		handle_ = new ContentHandle (this);
+		hlock = new object ();
+		minstance = (NativeObject*) NativeModule.Allocate (sizeof (NativeObject));
+	}
+
+	/// <summary>
+	/// Opens url through the native content layer; the returned stream owns the native stream.
+	/// </summary>
+	private unsafe Stream OpenStream (string url) {
+		o3* stream;
+		NativeErrorCode rc = NativeModule.OpenStream (minstance, url, &stream);
+		if (stream == null)
+			throw CreateError (rc, "cannot open " + url);
+		return new CiHDIOStream (stream, true);
+	}
 	
 	/// <summary>
 	/// Fields are nulled after release, so a second call does nothing.
@@ -75,7 +93,7 @@ public partial class ProtectedContent : IDisposable {
 		try {
 			// With no resolver, external DTDs and entities are never fetched.
 			xtr.XmlResolver = null;
-			xtr.Namespaces = preserveWhiteSpace;
+			dom.PreserveWhitespace = preserveWhiteSpace;
 			dom.Load (xtr);
 		}
 		finally {
@@ -211,6 +229,10 @@ public partial class ProtectedContent : IDisposable {
 	
 	public partial class ContentException : System.Exception {
 		public ErrorCodes ErrorCode;
+
+		public ContentException (ErrorCodes code, string message) : base (message) {
+			ErrorCode = code;
+		}
 	}
 
 	/// <summary>

@@ -12,6 +12,11 @@ public sealed partial class RenderableObject : IDisposable {
 		((IDisposable)this).Dispose();
 	}
 
+	unsafe private void DisposeCore (bool fromDtor) {
+		NativeModule.Delete (nativeObject);
+		nativeObject = null;
+	}
+
 	public void Dispose () {
 		this.DisposeCore (true);
 		GC.SuppressFinalize (this);
@@ -69,6 +74,12 @@ public partial class RenderableObjectStack : IDisposable {
 
 	unsafe public void AddRenderer (D3DRenderer renderer) {
 		NativeModule.StackAddRenderer (this_, renderer.GetNativeRenderer ());
+	}
+
+	unsafe protected virtual void DisposeCore (bool fromDtor) {
+		if (this_ != null)
+			NativeModule.Delete (this_);
+		this_ = null;
 	}
 
 	public void Dispose () {

@@ -42,18 +42,22 @@ public class ContextLog {
 	/// </summary>
 	[Conditional("DEBUG")]
 	public void Notice (string text, params object[] data) {
+		log (Severity.Notice, text, data);
 	}
 	
 	[Conditional("DEBUG")]
 	public void Debug (string text, params object[] data) {
+		log (Severity.Debug, text, data);
 	}
 
 	[Conditional("DEBUG")]
 	public void Trace (string text, params object[] data) {
+		log (Severity.Trace, text, data);
 	}
 
 	[Conditional("DEBUG")]
 	public void Status (string text, params object[] data) {
+		log (Severity.SysTrace, text, data);
 	}
 
 	private void log (Severity severity, string text, params object[] data) {
@@ -115,18 +119,22 @@ public class Log {
 	
 	[Conditional("DEBUG")]
 	public static void Notice (string text, params object[] data) {
+		log (Severity.Notice, text, data);
 	}
 	
 	[Conditional("DEBUG")]
 	public static void Debug (string text, params object[] data) {
+		log (Severity.Debug, text, data);
 	}
 
 	[Conditional("DEBUG")]
 	public static void Trace (string text, params object[] data) {
+		log (Severity.Trace, text, data);
 	}
 
 	[Conditional("DEBUG")]
 	public static void Status (string text, params object[] data) {
+		log (Severity.SysTrace, text, data);
 	}
 
 	/// <summary>
@@ -207,12 +215,18 @@ public class Log {
 	}
 
 	public static void set_iHD_Frames (long pFrame, long tFrame) {
+		lock (lock_)
+			iHD_updateCycle = true;
 	}
 
 	public static void set_NAV_Frames (long pFrame, long tFrame) {
+		lock (lock_)
+			nav_updateFlag = true;
 	}
 
 	public static void set_iHD_Update () {
+		lock (lock_)
+			iHD_updateFlag = true;
 	}
 
 	/// <summary>

@@ -19,11 +19,11 @@ public class DateObject : IDisposable {
 	private void dispose () {}
 					   
 	/// <summary>
-	/// This returns an OLE Automation date, counted in days, computed from the UTC value.
+	/// The ECMAScript date value: milliseconds since 1970-01-01 UTC.
 	/// </summary>
 	public double ECMADateValue {
 		get {
-			return value.ToOADate();
+			return (value - new DateTime (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
 		}
 	}
 					   

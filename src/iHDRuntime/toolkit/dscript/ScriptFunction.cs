@@ -9,6 +9,7 @@ public partial class ScriptFunction : IDisposable {
 	unsafe private NativeContextHandle* execService;
 
 	private void destroy () {}
+	private void dispose () {}
 
 	/// <summary>
 	/// Only the true path calls dispose. Dispose always passes true.
