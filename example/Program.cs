@@ -29,8 +29,8 @@ static unsafe class Program
             using (var stack = new RenderableObjectStack())
             using (var engine = new ScriptEngine("example", "", false, ""))
             {
-                string title = content.ReadText(args[0]);
-                if (title.TrimStart().StartsWith("<"))
+                string title = content.ReadText(args[0]).Trim();
+                if (title.StartsWith("<"))
                 {
                     var dom = new XmlDocument();
                     content.LoadXmlFile(args[0], dom, false);
