@@ -174,7 +174,8 @@ public static unsafe class NativeModule
 
 	public static void Delete(NativeStackHandle* s)
 	{
-		Free(s->Renderers);
+		if (s != null)
+			Free(s->Renderers);
 		Free(s);
 	}
 

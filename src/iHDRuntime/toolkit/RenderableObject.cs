@@ -77,8 +77,7 @@ public partial class RenderableObjectStack : IDisposable {
 	}
 
 	unsafe protected virtual void DisposeCore (bool fromDtor) {
-		if (this_ != null)
-			NativeModule.Delete (this_);
+		NativeModule.Delete (this_);
 		this_ = null;
 	}
 
