@@ -166,7 +166,7 @@ public partial class ProtectedContent : IDisposable {
 		if (!uri.IsAbsoluteUri) {
 			return Path.GetDirectoryName (url);
 		}
-		UriBuilder burl = new UriBuilder (uri.Scheme, uri.Host);
+		UriBuilder burl = new UriBuilder (uri.Scheme, uri.Host, uri.IsDefaultPort ? -1 : uri.Port);
 		if (uri.Segments.Length == 0)
 			return burl.ToString ();
 		string path = "";

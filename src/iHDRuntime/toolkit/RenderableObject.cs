@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using iHDRuntime.util;
 
 namespace iHDRuntime.toolkit {
-public sealed partial class RenderableObject : IDisposable {
+public partial class RenderableObject : IDisposable {
 	unsafe public NativeRenderableHandle* nativeObject;
 
 	private void dispose () {
