@@ -30,7 +30,7 @@ public struct NativeLevelControl { public int Level; }
 public unsafe struct NativeContext { public int GlobalCount; public char** GlobalNames, GlobalValues; }
 public struct NativeRendererHandle { public uint Id; public int Frames, LastStackCount; }
 public unsafe struct NativeStackHandle { public int Count; public NativeRendererHandle** Renderers; }
-public unsafe struct o3 { public byte* Data; public long Length, Position; }
+public unsafe struct NativeStream { public byte* Data; public long Length, Position; }
 public enum NativeErrorCode { Success = 0, InvalidRequest, IOError, NotSupported }
 
 public unsafe struct NativeObject
@@ -180,7 +180,7 @@ public static unsafe class NativeModule
 	}
 
 	// Content layer
-	public static NativeErrorCode OpenStream(NativeObject* content, string url, o3** stream)
+	public static NativeErrorCode OpenStream(NativeObject* content, string url, NativeStream** stream)
 	{
 		*stream = null;
 		Uri uri;
@@ -197,7 +197,7 @@ public static unsafe class NativeModule
 		catch (Exception) {
 			return NativeErrorCode.IOError;
 		}
-		o3* s = (o3*)Allocate(sizeof(o3));
+		NativeStream* s = (NativeStream*)Allocate(sizeof(NativeStream));
 		s->Data = (byte*)Allocate(bytes.Length);
 		Marshal.Copy(bytes, 0, (IntPtr)s->Data, bytes.Length);
 		s->Length = bytes.Length;
@@ -206,7 +206,7 @@ public static unsafe class NativeModule
 		return NativeErrorCode.Success;
 	}
 
-	public static int ReadStream(o3* s, byte* buffer, int count)
+	public static int ReadStream(NativeStream* s, byte* buffer, int count)
 	{
 		long n = Math.Min(count, s->Length - s->Position);
 		if (n <= 0)
@@ -216,16 +216,16 @@ public static unsafe class NativeModule
 		return (int)n;
 	}
 
-	public static long SeekStream(o3* s, long offset, SeekOrigin origin)
+	public static long SeekStream(NativeStream* s, long offset, SeekOrigin origin)
 	{
 		long start = origin == SeekOrigin.Begin ? 0 : origin == SeekOrigin.Current ? s->Position : s->Length;
 		s->Position = start + offset;
 		return s->Position;
 	}
 
-	public static long StreamLength(o3* s) { return s->Length; }
+	public static long StreamLength(NativeStream* s) { return s->Length; }
 
-	public static void CloseStream(o3* s)
+	public static void CloseStream(NativeStream* s)
 	{
 		Free(s->Data);
 		Free(s);

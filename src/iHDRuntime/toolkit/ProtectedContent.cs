@@ -26,7 +26,7 @@ public partial class ProtectedContent : IDisposable {
 	/// Opens url through the native content layer; the returned stream owns the native stream.
 	/// </summary>
 	private unsafe Stream OpenStream (string url) {
-		o3* stream;
+		NativeStream* stream;
 		NativeErrorCode rc = NativeModule.OpenStream (minstance, url, &stream);
 		if (stream == null)
 			throw CreateError (rc, "cannot open " + url);
