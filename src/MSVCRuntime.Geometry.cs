@@ -8,7 +8,7 @@ unsafe struct NativeMatrixRef
     /// Assignment for these types copies nothing.
     /// </summary>
     [SpecialName]
-    public static void Assign(NativeMatrixRef* c, NativeMatrixRef* g)
+    public static void Assign(NativeMatrixRef* target, NativeMatrixRef* source)
     {
     }
 }
@@ -16,7 +16,7 @@ unsafe struct NativeMatrixRef
 unsafe struct NativeVertexRef
 {
     [SpecialName]
-    public static void Assign(NativeVertexRef* c, NativeVertexRef* g)
+    public static void Assign(NativeVertexRef* target, NativeVertexRef* source)
     {
     }
 }
@@ -24,7 +24,7 @@ unsafe struct NativeVertexRef
 unsafe struct NativeIndexRef
 {
     [SpecialName]
-    public static void Assign(NativeIndexRef* c, NativeIndexRef* g)
+    public static void Assign(NativeIndexRef* target, NativeIndexRef* source)
     {
     }
 }

@@ -9,7 +9,7 @@ internal unsafe struct NativeBufferRef
     /// Assignment for this type copies nothing.
     /// </summary>
     [SpecialName]
-    public static void Assign(NativeBufferRef* g, NativeBufferRef* k)
+    public static void Assign(NativeBufferRef* target, NativeBufferRef* source)
     {
     }
 }
@@ -20,17 +20,17 @@ internal unsafe struct NativeSpanRef
     /// Assignment is delegated to the native copy routine so native copy semantics are kept.
     /// </summary>
     [SpecialName]
-    public static void Assign(NativeSpanRef* c, NativeSpanRef* g)
+    public static void Assign(NativeSpanRef* target, NativeSpanRef* source)
     {
-        NativeModule.CopyAssign(c, g);
+        NativeModule.CopyAssign(target, source);
     }
 }
 
 internal unsafe struct NativeStreamRef
 {
     [SpecialName]
-    public static void Assign(NativeStreamRef* c, NativeStreamRef* g)
+    public static void Assign(NativeStreamRef* target, NativeStreamRef* source)
     {
-        NativeModule.CopyAssign(c, g);
+        NativeModule.CopyAssign(target, source);
     }
 }

@@ -5,63 +5,63 @@ using System.Drawing;
 
 unsafe class NativeConvert
 {
-    public static string NormalizeUri(string c)
+    public static string NormalizeUri(string uri)
     {
         // Parsing through Uri then lowercasing means two spellings that differ only in case or
         // escaping compare equal; a relative or malformed string throws UriFormatException.
-        return new Uri(c).ToString().ToLowerInvariant();
+        return new Uri(uri).ToString().ToLowerInvariant();
     }
 
-    public static Rectangle ReadRectangle(NativeRect* c)
+    public static Rectangle ReadRectangle(NativeRect* rect)
     {
-        int g;
-        int k = *(int*)((byte*)c + 4);
-        g = *(int*)c;
+        int left;
+        int top = *(int*)((byte*)rect + 4);
+        left = *(int*)rect;
         // Native rectangles store left, top, right, bottom as four ints; width and height are
         // derived, e.g. left 10, right 50 gives width 40.
-        Rectangle ag = new Rectangle(g, k, *(int*)((byte*)c + 8) - g, *(int*)((byte*)c + 12) - k);
+        Rectangle ag = new Rectangle(left, top, *(int*)((byte*)rect + 8) - left, *(int*)((byte*)rect + 12) - top);
         return ag;
     }
 
-    public static Point ReadPoint(NativePoint* c)
+    public static Point ReadPoint(NativePoint* point)
     {
-        Point g = new Point(*(int*)c, *(int*)((byte*)c + 4));
+        Point g = new Point(*(int*)point, *(int*)((byte*)point + 4));
         return g;
     }
 
-    public static NativeColor* WriteColor(NativeColor* c, Color g)
+    public static NativeColor* WriteColor(NativeColor* target, Color color)
     {
-        float k, ag, ai;
+        float alpha, blue, green;
         // Each 0..255 channel becomes a 0..1 float, e.g. 128 gives about 0.502; native layout is
         // R, G, B, A at offsets 0, 4, 8, 12.
-        float ak = (float)(g.R / 255d);
-        ai = (float)(g.G / 255d);
-        ag = (float)(g.B / 255d);
-        k = (float)(g.A / 255d);
-        *(float*)c = ak;
-        *(float*)((byte*)c + 4) = ai;
-        *(float*)((byte*)c + 8) = ag;
-        *(float*)((byte*)c + 12) = k;
-        return c;
+        float red = (float)(color.R / 255d);
+        green = (float)(color.G / 255d);
+        blue = (float)(color.B / 255d);
+        alpha = (float)(color.A / 255d);
+        *(float*)target = red;
+        *(float*)((byte*)target + 4) = green;
+        *(float*)((byte*)target + 8) = blue;
+        *(float*)((byte*)target + 12) = alpha;
+        return target;
     }
 
-    public static Color ReadColor(NativeColor* c)
+    public static Color ReadColor(NativeColor* color)
     {
         // Truncating instead of rounding can lose one step on a round trip, e.g. 0.502 * 255 =
         // 128.01 gives 128, but slight float error below a whole value drops it by one; values
         // outside 0..1 make FromArgb throw.
-        return Color.FromArgb((int)(*(float*)((byte*)c + 12) * 255d), (int)(*(float*)c * 255d), (int)(*(float*)((byte*)c + 4) * 255d), (int)(*(float*)((byte*)c + 8) * 255d));
+        return Color.FromArgb((int)(*(float*)((byte*)color + 12) * 255d), (int)(*(float*)color * 255d), (int)(*(float*)((byte*)color + 4) * 255d), (int)(*(float*)((byte*)color + 8) * 255d));
     }
 
-    public static Size ReadSize(NativeSize* c)
+    public static Size ReadSize(NativeSize* size)
     {
-        Size g = new Size(*(int*)c, *(int*)((byte*)c + 4));
+        Size g = new Size(*(int*)size, *(int*)((byte*)size + 4));
         return g;
     }
 
-    public static string ReadString(NativeText* c)
+    public static string ReadString(NativeText* text)
     {
         // The first field is a native pointer to a null-terminated UTF-16 buffer.
-        return new string(*(char**)c);
+        return new string(*(char**)text);
     }
 }

@@ -9,34 +9,34 @@ using iHDRuntime.toolkit;
 
 unsafe public class RenderSession : IDisposable
 {
-    public RenderSession(ProtectedContent g, uint k, uint ag)
+    public RenderSession(ProtectedContent content, uint width, uint height)
     {
-        this.width = k;
-        this.height = ag;
+        this.width = width;
+        this.height = height;
         this.device = (NativeDevice*) NativeModule.Allocate(sizeof(NativeDevice));
         this.levelControl = (NativeLevelControl*) NativeModule.Allocate(sizeof(NativeLevelControl));
-        this.renderer = new D3DRenderer(g, k, ag);
+        this.renderer = new D3DRenderer(content, width, height);
     }
 
     // Methods
 
     private void ReleaseResources()
     {
-        NativeDevice* g;
+        NativeDevice* device;
         // Level control is destroyed and freed before the device; the pointers are cleared, so a
         // second call frees nothing.
-        NativeLevelControl* num = this.levelControl;
-        if (num != null)
+        NativeLevelControl* levelControl = this.levelControl;
+        if (levelControl != null)
         {
-            NativeModule.Destroy(num);
-            NativeModule.Free((void*) num);
+            NativeModule.Destroy(levelControl);
+            NativeModule.Free((void*) levelControl);
             this.levelControl = null;
         }
-        g = this.device;
-        if (g != null)
+        device = this.device;
+        if (device != null)
         {
-            NativeModule.Destroy(g);
-            NativeModule.Free((void*) g);
+            NativeModule.Destroy(device);
+            NativeModule.Free((void*) device);
             this.device = null;
         }
         IDisposable disposable = this.renderer;
@@ -55,17 +55,17 @@ unsafe public class RenderSession : IDisposable
         this.Dispose();
     }
 
-    public void ApplyLevel(int g)
+    public void ApplyLevel(int level)
     {
-        NativeModule.ApplyLevel(this.levelControl, g);
+        NativeModule.ApplyLevel(this.levelControl, level);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public bool TryProcess(void* g, int* k)
+    public bool TryProcess(void* frame, int* processed)
     {
         // The buffer pointer is passed to native code as a frame; the caller keeps ownership of it
         // and of the out count.
-        return NativeModule.TryProcess(this.device, (NativeFrame*) g, k);
+        return NativeModule.TryProcess(this.device, (NativeFrame*) frame, processed);
     }
 
     public void BeginScene()
@@ -115,30 +115,30 @@ unsafe public class RenderSession : IDisposable
         }
     }
 
-    public Image LoadImage(string g)
+    public Image LoadImage(string uri)
     {
-        return this.renderer.LoadImage(g);
+        return this.renderer.LoadImage(uri);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public bool SaveBitmap(Bitmap g, string k)
+    public bool SaveBitmap(Bitmap bitmap, string path)
     {
-        return this.renderer.SaveBitmap(g, k);
+        return this.renderer.SaveBitmap(bitmap, path);
     }
 
-    public void UnloadTexture(string g)
+    public void UnloadTexture(string uri)
     {
-        this.renderer.UnloadTexture(g);
+        this.renderer.UnloadTexture(uri);
     }
 
-    public void LoadTexture(string g)
+    public void LoadTexture(string uri)
     {
-        this.renderer.LoadTexture(g);
+        this.renderer.LoadTexture(uri);
     }
 
-    public Nullable<Dimensions> QueryMetrics(string g)
+    public Nullable<Dimensions> QueryMetrics(string uri)
     {
-        return this.renderer.QueryMetrics(g);
+        return this.renderer.QueryMetrics(uri);
     }
 
     public void SetOption([MarshalAs(UnmanagedType.U1)] bool g)
@@ -146,14 +146,14 @@ unsafe public class RenderSession : IDisposable
         NativeModule.SetOption(this.device, g);
     }
 
-    public void SetDimensions(int g, int k)
+    public void SetDimensions(int width, int height)
     {
-        NativeModule.SetDimensions(this.device, g, k);
+        NativeModule.SetDimensions(this.device, width, height);
     }
 
-    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool g)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (g)
+        if (disposing)
         {
             this.ReleaseResources();
         }

@@ -17,11 +17,11 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// <summary>
     /// The first argument is ignored; non-empty text is appended, so repeated calls accumulate.
     /// </summary>
-    public virtual void SetText(string k, string ag)
+    public virtual void SetText(string name, string text)
     {
-        if (!string.IsNullOrEmpty(ag))
+        if (!string.IsNullOrEmpty(text))
         {
-            this.text = this.text + ag;
+            this.text = this.text + text;
         }
     }
 
@@ -32,13 +32,13 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// <summary>
     /// Names must be unique; a duplicate throws instead of overwriting the earlier value.
     /// </summary>
-    public virtual void SetOption(string k, object ag)
+    public virtual void SetOption(string name, object value)
     {
-        if (this.globals.ContainsKey(k))
+        if (this.globals.ContainsKey(name))
         {
-            throw new Exception("JSEngine global environment variable named '" + k + "' was added twice");
+            throw new Exception("JSEngine global environment variable named '" + name + "' was added twice");
         }
-        this.globals.Add(k, ag);
+        this.globals.Add(name, value);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -47,13 +47,13 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         return true;
     }
 
-    public virtual void RemoveOption(string k)
+    public virtual void RemoveOption(string name)
     {
         object[] ag = new object[0];
-        Log.Debug("JS: " + k, ag);
+        Log.Debug("JS: " + name, ag);
     }
 
-    public virtual void AddOption(string k, object ag)
+    public virtual void AddOption(string name, object value)
     {
     }
 
@@ -61,16 +61,16 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// Counts how many times a host object was added; it stays in the map while the count is above
     /// zero.
     /// </summary>
-    public void AddReference(object k)
+    public void AddReference(object hostObject)
     {
-        uint ag;
-        if (!this.references.TryGetValue(k, out ag))
+        uint count;
+        if (!this.references.TryGetValue(hostObject, out count))
         {
-            this.references[k] = 1;
+            this.references[hostObject] = 1;
         }
         else
         {
-            this.references[k] = ag + 1;
+            this.references[hostObject] = count + 1;
         }
     }
 
@@ -78,18 +78,18 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// Releasing an object that was never added is ignored; at count 1 the entry is removed rather
     /// than kept at zero.
     /// </summary>
-    public void ReleaseReference(object k)
+    public void ReleaseReference(object hostObject)
     {
-        uint ag;
-        if (this.references.TryGetValue(k, out ag))
+        uint count;
+        if (this.references.TryGetValue(hostObject, out count))
         {
-            if (ag == 1)
+            if (count == 1)
             {
-                this.references.Remove(k);
+                this.references.Remove(hostObject);
             }
             else
             {
-                this.references[k] = ag - 1;
+                this.references[hostObject] = count - 1;
             }
         }
     }
@@ -105,60 +105,60 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     private unsafe void CreateNativeContext()
     {
         // Twenty bytes hold five int fields, all zeroed before use.
-        NativeState* k = (NativeState*) NativeModule.Allocate(20);
-        bool am = false;
-        NativeState* ak;
+        NativeState* stateBlock = (NativeState*) NativeModule.Allocate(20);
+        bool stateDone = false;
+        NativeState* state;
         try
         {
-            if (k != null)
+            if (stateBlock != null)
             {
-                *(int*) k = 0;
-                *(int*) ((byte*) k + 4) = 0;
-                *(int*) ((byte*) k + 8) = 0;
-                *(int*) ((byte*) k + 12) = 0;
-                *(int*) ((byte*) k + 16) = 0;
-                ak = k;
+                *(int*) stateBlock = 0;
+                *(int*) ((byte*) stateBlock + 4) = 0;
+                *(int*) ((byte*) stateBlock + 8) = 0;
+                *(int*) ((byte*) stateBlock + 12) = 0;
+                *(int*) ((byte*) stateBlock + 16) = 0;
+                state = stateBlock;
             }
             else
             {
-                ak = null;
+                state = null;
             }
-            am = true;
+            stateDone = true;
         }
         finally
         {
             // Frees the block only if zeroing threw, so a failure leaves no leak and state unset.
-            if (!am)
+            if (!stateDone)
             {
-                NativeModule.Free((void*) k);
+                NativeModule.Free((void*) stateBlock);
             }
         }
-        this.state = ak;
-        NativeContext* ag = (NativeContext*) NativeModule.AllocateObject(40);
-        NativeContext* ai;
-        bool ar = false;
+        this.state = state;
+        NativeContext* contextBlock = (NativeContext*) NativeModule.AllocateObject(40);
+        NativeContext* context;
+        bool contextDone = false;
         try
         {
-            if (ag != null)
+            if (contextBlock != null)
             {
                 // If construction throws, the finally block runs the native cleanup on the raw
                 // allocation.
-                ai = NativeModule.ConstructContext(ag, 0, 0);
+                context = NativeModule.ConstructContext(contextBlock, 0, 0);
             }
             else
             {
-                ai = null;
+                context = null;
             }
-            ar = true;
+            contextDone = true;
         }
         finally
         {
-            if (!ar)
+            if (!contextDone)
             {
-                NativeModule.CleanupConstruction((delegate*<void*, void>) &NativeModule.DeleteObject, (void*) ag);
+                NativeModule.CleanupConstruction((delegate*<void*, void>) &NativeModule.DeleteObject, (void*) contextBlock);
             }
         }
-        this.context = ai;
+        this.context = context;
     }
 
     public unsafe NativeContext* GetNativeContext()
@@ -192,14 +192,14 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         this.ApplyGlobals();
     }
 
-    public virtual object GetTarget(WeakReference k)
+    public virtual object GetTarget(WeakReference reference)
     {
-        return k.Target;
+        return reference.Target;
     }
 
-    private unsafe void DefineGlobal(string k, object ag)
+    private unsafe void DefineGlobal(string name, object value)
     {
-        NativeModule.DefineGlobal(this.context, k, ToScriptString(ag));
+        NativeModule.DefineGlobal(this.context, name, ToScriptString(value));
     }
 
     /// <summary>
@@ -207,24 +207,24 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// </summary>
     private unsafe void ReleaseNative()
     {
-        NativeState* k = this.state;
-        if (k != null)
+        NativeState* state = this.state;
+        if (state != null)
         {
-            NativeModule.Free((void*) k);
+            NativeModule.Free((void*) state);
             this.state = null;
         }
-        NativeContext* ag = this.context;
-        if (ag != null)
+        NativeContext* context = this.context;
+        if (context != null)
         {
-            NativeModule.Destroy(ag);
-            NativeModule.DeleteObject((void*) ag);
+            NativeModule.Destroy(context);
+            NativeModule.DeleteObject((void*) context);
             this.context = null;
         }
     }
 
-    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool k)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (k)
+        if (disposing)
         {
             this.ReleaseNative();
         }
@@ -242,10 +242,10 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool IsHostObject(object k)
+    public static bool IsHostObject(object obj)
     {
         bool ag;
-        if (k as ISessionState.IRatioProvider == null)
+        if (obj as ISessionState.IRatioProvider == null)
         {
             ag = false;
         }
@@ -257,10 +257,10 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public static bool IsDateObject(object k)
+    public static bool IsDateObject(object obj)
     {
         bool ag;
-        if (k as DateObject == null)
+        if (obj as DateObject == null)
         {
             ag = false;
         }
@@ -295,23 +295,23 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// Null maps to undefined, DBNull to null, booleans to lowercase literals; everything else uses
     /// ToString, so strings come out unquoted.
     /// </summary>
-    public static string ToScriptString(object k)
+    public static string ToScriptString(object value)
     {
         string ag;
-        if (k == null)
+        if (value == null)
         {
             ag = "undefined";
         }
         else
         {
-            TypeCode ai = Type.GetTypeCode(k.GetType());
-            if (ai != TypeCode.DBNull)
+            TypeCode typeCode = Type.GetTypeCode(value.GetType());
+            if (typeCode != TypeCode.DBNull)
             {
-                if (ai != TypeCode.Boolean)
+                if (typeCode != TypeCode.Boolean)
                 {
-                    return k.ToString();
+                    return value.ToString();
                 }
-                bool ak = (bool) k;
+                bool ak = (bool) value;
                 string am;
                 if (ak)
                 {

@@ -18,14 +18,14 @@ public partial class D3DRenderer : IDisposable {
 	unsafe private NativeRendererHandle* this_;
 	ProtectedContent parent;
 	private CursorController cursorController;
-	private uint aw;
-	private uint ah;
+	private uint apertureWidth;
+	private uint apertureHeight;
 	private Dictionary<string, D3DImageInfo> textures;
 
 	unsafe public D3DRenderer (ProtectedContent content, uint width, uint height) {
 		parent = content;
-		aw = width;
-		ah = height;
+		apertureWidth = width;
+		apertureHeight = height;
 		textures = new Dictionary<string, D3DImageInfo> ();
 		this_ = NativeModule.ConstructRenderer ((NativeRendererHandle*) NativeModule.Allocate (sizeof (NativeRendererHandle)));
 		cursorController = new CursorController ();
@@ -40,11 +40,11 @@ public partial class D3DRenderer : IDisposable {
 	}
 
 	public uint ApertureWidth {
-		get { return aw; }
+		get { return apertureWidth; }
 	}
 
 	public uint ApertureHeight {
-		get { return ah; }
+		get { return apertureHeight; }
 	}
 
 	public CursorController GetCursor () {

@@ -32,12 +32,12 @@ public partial class RenderableObjectStack : IDisposable {
 		// Twenty raw bytes are allocated and the stack is constructed in place. If construction
 		// throws, the memory is deleted and the exception rethrown. If allocation returns null,
 		// this_ stays null.
-		NativeStackHandle* blah = (NativeStackHandle*) NativeModule.Allocate (20);
+		NativeStackHandle* block = (NativeStackHandle*) NativeModule.Allocate (20);
 		try {
-			this_ = (blah != null) ? NativeModule.ConstructStack (blah) : null;
+			this_ = (block != null) ? NativeModule.ConstructStack (block) : null;
 		}
 		catch {
-			NativeModule.Delete (blah);
+			NativeModule.Delete (block);
 			throw;
 		}
 	}
@@ -57,8 +57,8 @@ public partial class RenderableObjectStack : IDisposable {
 		NativeModule.ResetStack (this_);
 		}
 
-	unsafe public bool Contains (uint add) {
-		return (NativeModule.StackContains (this_, add));
+	unsafe public bool Contains (uint id) {
+		return (NativeModule.StackContains (this_, id));
 	}
 
 	unsafe public NativeStackHandle* GetNativeStack () {
