@@ -17,9 +17,7 @@ abstract public class AbstractFieldInfo : FieldInfo
         get
         {
             // An empty handle, since no runtime field backs this type.
-            RuntimeFieldHandle c;
-            c = default(RuntimeFieldHandle);
-            return c;
+            return default(RuntimeFieldHandle);
         }
     }
 

@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStream
+public class MemoryStreamAdapter : InteractivePlayerLib.IiHDStream
 {
 	public MemoryStreamAdapter(System.IO.MemoryStream stream)
 	{
@@ -22,16 +22,7 @@ public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStrea
 			{
 				return 0;
 			}
-			int result;
-			if (_Stream.CanRead)
-			{
-				result = 1;
-			}
-			else
-			{
-				result = 0;
-			}
-			return result;
+			return _Stream.CanRead ? 1 : 0;
 		}
 	}
 	public virtual int CanWrite
@@ -64,8 +55,7 @@ public class MemoryStreamAdapter : System.Object, InteractivePlayerLib.IiHDStrea
 		{
 			byte[] array = new byte[count];
 			read = this._Stream.Read(array, 0, count);
-			System.IntPtr destination = buffer;
-			System.Runtime.InteropServices.Marshal.Copy(array, 0, destination, read);
+			System.Runtime.InteropServices.Marshal.Copy(array, 0, buffer, read);
 		}
 		catch (System.Exception)
 		{

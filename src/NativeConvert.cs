@@ -14,34 +14,26 @@ unsafe class NativeConvert
 
     public static Rectangle ReadRectangle(NativeRect* rect)
     {
-        int left;
+        int left = *(int*)rect;
         int top = *(int*)((byte*)rect + 4);
-        left = *(int*)rect;
         // Native rectangles store left, top, right, bottom as four ints; width and height are
         // derived, e.g. left 10, right 50 gives width 40.
-        Rectangle ag = new Rectangle(left, top, *(int*)((byte*)rect + 8) - left, *(int*)((byte*)rect + 12) - top);
-        return ag;
+        return new Rectangle(left, top, *(int*)((byte*)rect + 8) - left, *(int*)((byte*)rect + 12) - top);
     }
 
     public static Point ReadPoint(NativePoint* point)
     {
-        Point g = new Point(*(int*)point, *(int*)((byte*)point + 4));
-        return g;
+        return new Point(*(int*)point, *(int*)((byte*)point + 4));
     }
 
     public static NativeColor* WriteColor(NativeColor* target, Color color)
     {
-        float alpha, blue, green;
         // Each 0..255 channel becomes a 0..1 float, e.g. 128 gives about 0.502; native layout is
         // R, G, B, A at offsets 0, 4, 8, 12.
-        float red = (float)(color.R / 255d);
-        green = (float)(color.G / 255d);
-        blue = (float)(color.B / 255d);
-        alpha = (float)(color.A / 255d);
-        *(float*)target = red;
-        *(float*)((byte*)target + 4) = green;
-        *(float*)((byte*)target + 8) = blue;
-        *(float*)((byte*)target + 12) = alpha;
+        *(float*)target = (float)(color.R / 255d);
+        *(float*)((byte*)target + 4) = (float)(color.G / 255d);
+        *(float*)((byte*)target + 8) = (float)(color.B / 255d);
+        *(float*)((byte*)target + 12) = (float)(color.A / 255d);
         return target;
     }
 
@@ -55,8 +47,7 @@ unsafe class NativeConvert
 
     public static Size ReadSize(NativeSize* size)
     {
-        Size g = new Size(*(int*)size, *(int*)((byte*)size + 4));
-        return g;
+        return new Size(*(int*)size, *(int*)((byte*)size + 4));
     }
 
     public static string ReadString(NativeText* text)

@@ -22,27 +22,25 @@ unsafe public class RenderSession : IDisposable
 
     private void ReleaseResources()
     {
-        NativeDevice* device;
         // Level control is destroyed and freed before the device; the pointers are cleared, so a
         // second call frees nothing.
         NativeLevelControl* levelControl = this.levelControl;
         if (levelControl != null)
         {
             NativeModule.Destroy(levelControl);
-            NativeModule.Free((void*) levelControl);
+            NativeModule.Free(levelControl);
             this.levelControl = null;
         }
-        device = this.device;
+        NativeDevice* device = this.device;
         if (device != null)
         {
             NativeModule.Destroy(device);
-            NativeModule.Free((void*) device);
+            NativeModule.Free(device);
             this.device = null;
         }
-        IDisposable disposable = this.renderer;
-        if (disposable != null)
+        if (this.renderer != null)
         {
-            disposable.Dispose();
+            this.renderer.Dispose();
         }
         // Clearing the renderer makes later texture and image calls throw NullReferenceException.
         this.renderer = null;

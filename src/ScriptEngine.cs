@@ -49,8 +49,7 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
 
     public virtual void RemoveOption(string name)
     {
-        object[] ag = new object[0];
-        Log.Debug("JS: " + name, ag);
+        Log.Debug("JS: " + name);
     }
 
     public virtual void AddOption(string name, object value)
@@ -130,7 +129,7 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
             // Frees the block only if zeroing threw, so a failure leaves no leak and state unset.
             if (!stateDone)
             {
-                NativeModule.Free((void*) stateBlock);
+                NativeModule.Free(stateBlock);
             }
         }
         this.state = state;
@@ -155,7 +154,7 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         {
             if (!contextDone)
             {
-                NativeModule.CleanupConstruction((delegate*<void*, void>) &NativeModule.DeleteObject, (void*) contextBlock);
+                NativeModule.CleanupConstruction(&NativeModule.DeleteObject, contextBlock);
             }
         }
         this.context = context;
@@ -168,18 +167,11 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
 
     private void ApplyGlobals()
     {
-        KeyValuePair<string, object> k;
-        Dictionary<string, object>.Enumerator ag = this.globals.GetEnumerator();
-        if (ag.MoveNext())
+        foreach (KeyValuePair<string, object> global in this.globals)
         {
-            do
-            {
-                k = ag.Current;
-                // Every stored global is defined in dictionary enumeration order, which is not
-                // guaranteed to match insertion order.
-                this.DefineGlobal(k.Key, k.Value);
-            }
-            while (ag.MoveNext());
+            // Every stored global is defined in dictionary enumeration order, which is not
+            // guaranteed to match insertion order.
+            this.DefineGlobal(global.Key, global.Value);
         }
     }
 
@@ -210,14 +202,14 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
         NativeState* state = this.state;
         if (state != null)
         {
-            NativeModule.Free((void*) state);
+            NativeModule.Free(state);
             this.state = null;
         }
         NativeContext* context = this.context;
         if (context != null)
         {
             NativeModule.Destroy(context);
-            NativeModule.DeleteObject((void*) context);
+            NativeModule.DeleteObject(context);
             this.context = null;
         }
     }
@@ -244,31 +236,13 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool IsHostObject(object obj)
     {
-        bool ag;
-        if (obj as ISessionState.IRatioProvider == null)
-        {
-            ag = false;
-        }
-        else
-        {
-            ag = true;
-        }
-        return ag;
+        return obj is ISessionState.IRatioProvider;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool IsDateObject(object obj)
     {
-        bool ag;
-        if (obj as DateObject == null)
-        {
-            ag = false;
-        }
-        else
-        {
-            ag = true;
-        }
-        return ag;
+        return obj is DateObject;
     }
 
     private Dictionary<string, object> globals;
@@ -297,10 +271,10 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
     /// </summary>
     public static string ToScriptString(object value)
     {
-        string ag;
+        string result;
         if (value == null)
         {
-            ag = "undefined";
+            result = "undefined";
         }
         else
         {
@@ -311,45 +285,32 @@ unsafe public partial class ScriptEngine : ISessionState, IDisposable
                 {
                     return value.ToString();
                 }
-                bool ak = (bool) value;
-                string am;
-                if (ak)
-                {
-                    am = "true";
-                }
-                else
-                {
-                    am = "false";
-                }
-                ag = am;
+                result = (bool) value ? "true" : "false";
             }
             else
             {
-                ag = "null";
+                result = "null";
             }
         }
-        return ag;
+        return result;
     }
     
     private void WarnFinalizer()
     {
-        object[] k = new object[0];
-        Log.Error("finalizer of DSEngine called, must use dispose()", k);
+        Log.Error("finalizer of DSEngine called, must use dispose()");
     }
 
     public unsafe ScriptEngine(string k, string ag, [MarshalAs(UnmanagedType.U1)] bool ai, string ak)
     {
         this.globals = new Dictionary<string, object>();
-        // Copying an empty dictionary gives the default equality comparer, so references are
-        // counted by object equality.
-        this.references = new Dictionary<object, uint>(new Dictionary<object, uint>());
+        // The default equality comparer counts references by object equality.
+        this.references = new Dictionary<object, uint>();
         this.pendingScript = null;
         this.text = string.Empty;
         // Native pointers start null; CreateNativeContext sets them later.
         this.engineId = NativeModule.NextEngineId();
-        this.context = (NativeContext*) 0;
-        this.state = (NativeState*) 0;
-        object[] am = new object[0];
-        Log.Debug("Creating DSEngine instance", am);
+        this.context = null;
+        this.state = null;
+        Log.Debug("Creating DSEngine instance");
     }
 }

@@ -18,7 +18,7 @@ public partial class CursorController : IDisposable {
 	}
 	
 	private void dispose() {
-		((IDisposable)this).Dispose ();
+		this.Dispose ();
 	}
 	public unsafe void SetPosition(uint x, uint y) {
 		NativeModule.SetCursorPosition (this_, x, y);

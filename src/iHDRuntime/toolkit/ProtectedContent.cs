@@ -42,7 +42,7 @@ public partial class ProtectedContent : IDisposable {
 
 		h = handle_;
 		if (h != null) {
-			((IDisposable)h).Dispose ();
+			h.Dispose ();
 			handle_ = null;
 		}
 
@@ -97,9 +97,7 @@ public partial class ProtectedContent : IDisposable {
 			dom.Load (xtr);
 		}
 		finally {
-			IDisposable xtr_dtor = xtr as IDisposable;
-			if (xtr_dtor != null)
-				xtr_dtor.Dispose ();
+			xtr.Dispose ();
 		}
 		
 		// This removes at most one XML declaration, the first found among the top-level children.
@@ -123,7 +121,7 @@ public partial class ProtectedContent : IDisposable {
 		}
 		finally {
 			if (stream != null)
-				((IDisposable)stream).Dispose ();
+				stream.Dispose ();
 		}
 	}
 
@@ -139,12 +137,12 @@ public partial class ProtectedContent : IDisposable {
 				sr.Close();
 			}
 			finally {
-				((IDisposable)sr).Dispose ();
+				sr.Dispose ();
 			}
 		}
 		finally {
 			if (stream != null)
-				((IDisposable)stream).Dispose ();
+				stream.Dispose ();
 		}
 		return ret;
 	}

@@ -9,7 +9,7 @@ public partial class RenderableObject : IDisposable {
 	unsafe public NativeRenderableHandle* nativeObject;
 
 	private void dispose () {
-		((IDisposable)this).Dispose();
+		this.Dispose();
 	}
 
 	unsafe private void DisposeCore (bool fromDtor) {
@@ -43,7 +43,7 @@ public partial class RenderableObjectStack : IDisposable {
 	}
 
 	private void dispose () {
-		((IDisposable)this).Dispose();
+		this.Dispose();
 	}
 	
 	/// <summary>
